@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public class UnityAdService : MonoBehaviour
+{
+}
