@@ -88,6 +88,8 @@ public class LevelManager : MonoBehaviour
     {
         // Stops platform spawning before the game-over scene is layered on top.
         platformCreator.enabled = false;
+        Stages.Current().TopScore = Score;
+        Singleton<PlayerSession>.Instance.Info.CurrencyTotal += GetCollectedCoinCount();
         SceneManager.LoadSceneAsync("GameOverScene", LoadSceneMode.Additive);
         hud.SetActive(false);
     }

@@ -107,5 +107,6 @@ public class MenuUIManager : MonoBehaviour, HorizontalPager.Listener
 
 	public void OnClickExchange()
 	{
+		GameManager.OnClickLoadScene("ExchangeScene");
 	}
 }

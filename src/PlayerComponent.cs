@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using BRIREVAN.Events;
 
-public class PlayerComponent : MonoBehaviour , BottomBoundings.Listener, AlienComponent.Abductable, EnemyComponent.Hittable, GroundComponent.Listener, Platform.Bounceable {
+public class PlayerComponent : MonoBehaviour , BottomBoundings.Listener, AlienComponent.Abductable, EnemyComponent.Hittable, GroundLaunchInput.Listener, Platform.Bounceable {
 
 
     public GameObject wingsPrefab;

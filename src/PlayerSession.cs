@@ -27,7 +27,7 @@ public class PlayerInfo {
 
 	public int stage;
 	public int skin;
-	public string skinPrefab;
+	public string skinPrefab = "Skins/Skin0";
 	public int newSkinsUnlocked;
 
 	public int NewSkinsUnlocked

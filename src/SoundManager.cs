@@ -24,13 +24,13 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
-	public static void PlayRandomTrumpWord(string[] sounds)
+	public static void PlayRandomTrumpWord(params string[] sounds)
 	{
 		int soundIndex = Random.Range(0, sounds.Length);
 		PlayTrumpWord(sounds[soundIndex]);
 	}
 
-	public static void PlayRandomSound(string[] sounds)
+	public static void PlayRandomSound(params string[] sounds)
 	{
 		int soundIndex = Random.Range(0, sounds.Length);
 		PlaySound(sounds[soundIndex]);
