@@ -34,8 +34,7 @@ public class EnemyComponent : MonoBehaviour {
 
 
     // Start, not Awake: the spawner sets skinType right after adding the component.
-    // Messages are protected so that they are found on AlienComponent too.
-    protected void Start()
+    void Start()
     {
         // The first boss ever spawned shows the candidates tutorial
         if (skinType == TmxEnemy.TmxSkinType.BOSS && !PlayerSession.Instance.Info.tutorialCandidatesShown)
@@ -45,12 +44,12 @@ public class EnemyComponent : MonoBehaviour {
         }
     }
 
-    protected void OnCollisionEnter(Collision collision)
+    void OnCollisionEnter(Collision collision)
     {
         OnContact(collision.gameObject);
     }
 
-    protected void OnTriggerEnter(Collider other)
+    void OnTriggerEnter(Collider other)
     {
         OnContact(other.gameObject);
     }
