@@ -158,7 +158,7 @@ public static class Scenes
     {
         var camera = Obj("Main Camera", null, typeof(Camera));
         camera.tag = "MainCamera";
-        Box("Ground", null, new Vector3(0, -4.5f, 0), new Vector3(20, 1, 10)).AddComponent<GroundLaunchInput>();
+        Box("Ground", null, new Vector3(0, -4.5f, 0), new Vector3(2, 1, 10)).AddComponent<GroundLaunchInput>();
         Box("WallLeft", null, new Vector3(-3.3125f, 0, 0), new Vector3(1, 100000, 10), 10);
         Box("WallRight", null, new Vector3(3.3125f, 0, 0), new Vector3(1, 100000, 10), 10);
 
