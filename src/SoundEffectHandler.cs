@@ -80,6 +80,6 @@ public class SoundEffectHandler : MonoBehaviour {
 		newSource.loop = isLoopSound;
 
 		newSource.Play();
-		isLoopSoundBeenPlayed = true;
+		theObject.GetComponent<SoundEffectHandler>().isLoopSoundBeenPlayed = true;
 	}
 }

@@ -26,7 +26,7 @@ public class DataTests : GameTest
         Assert.Equal(700, Stages.All()[0].top_score);
         Assert.True(ShopItems.All()[2].Unlocked);
         Info.CurrencyTotal = 7;
-        Singleton<PlayerSession>.Instance.OnApplicationPause(true);
+        Host.Pause(true);
         Restart();
         Assert.Equal(7, Info.CurrencyTotal);
     }
@@ -57,7 +57,7 @@ public class DataTests : GameTest
         Assert.Contains("Load Sound Error: Audio/GameSoundEffects/NoSuchClip", Log());
     }
 
-    [Fact(Skip = "SoundEffectHandler: a handed-on loop leaves the receiver unmarked, so a newcomer starts a second loop")] // Job 21: a looped sound is shared by objects with its clip and tag, and handed on
+    [Fact] // Job 21: a looped sound is shared by objects with its clip and tag, and handed on
     public void LoopedSoundIsSharedAndHandedOn()
     {
         GameObject prefab = Resources.Load<GameObject>("Skins/Alien");

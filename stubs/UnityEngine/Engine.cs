@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop, coroutines and scene loading (UnityEngine.Coroutine,
 // WaitForSeconds, WaitForEndOfFrame, AsyncOperation, UnityEngine.SceneManagement), and the host's side of
 // the engine (Host): the program that stands in for Unity registers scene builders, assets and layers,
-// sets each frame's touches and runs the frames.
+// sets each frame's touches, runs the frames, and pauses or quits the application.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -52,6 +52,11 @@ namespace UnityEngine
         }
 
         public static void Frame(float deltaTime) { Engine.Frame(deltaTime); }
+
+        public static void Pause(bool paused)
+        {
+            foreach (var b in Engine.LiveBehaviours()) { Engine.Send(b, "OnApplicationPause", paused); }
+        }
 
         public static void Quit()
         {
