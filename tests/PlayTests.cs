@@ -9,7 +9,6 @@ using Xunit;
 public class PlayTests : GameTest
 {
     static Rigidbody Body { get { return Player.GetComponent<Rigidbody>(); } }
-    static string State { get { return Player.GetComponentInChildren<PlayerModel>().GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Land") ? "Land" : "other"; } }
     static GameObject[] Named(string name) { return Host.Objects.Where(g => g.name == name).ToArray(); }
 
     static void WaitUntil(Func<bool> condition)
@@ -74,6 +73,7 @@ public class PlayTests : GameTest
         Assert.True(Find("ItemGenerator").GetComponent<ItemGenerator>().enabled);
         Assert.Equal(new Vector3(0, -1, 0), Find("Platform(Clone)").transform.position);
         Assert.Equal(0, Info.stage);
+        Assert.Equal(Player.transform, Find("Skin0(Clone)").transform.parent);
     }
 
     [Fact]
