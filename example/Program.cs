@@ -12,7 +12,6 @@ using UnityEngine.UI;
 public static class Commands
 {
     const float FrameTime = 1 / 60f;
-    static Vector2 lastTouch;
 
     public static void Start()
     {
@@ -32,10 +31,7 @@ public static class Commands
 
     static void Touch(TouchPhase phase, string x, string y)
     {
-        var position = new Vector2(Number(x), Number(y));
-        Vector2 delta = phase == TouchPhase.Began ? Vector2.zero : position - lastTouch;
-        lastTouch = position;
-        Host.SetTouches(new UnityEngine.Touch { phase = phase, position = position, deltaPosition = delta });
+        Host.SetTouches(new UnityEngine.Touch { phase = phase, position = new Vector2(Number(x), Number(y)) });
         Host.Frame(FrameTime);
     }
 
