@@ -39,8 +39,7 @@ public static class Scenes
 
     static GameObject Canvas(string name, params Type[] components)
     {
-        var g = Ui(name, null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height, new[] { typeof(Canvas) }.Concat(components).ToArray());
-        return g;
+        return Ui(name, null, Screen.width / 2f, Screen.height / 2f, Screen.width, Screen.height, new[] { typeof(Canvas) }.Concat(components).ToArray());
     }
 
     static GameObject Box(string name, Transform parent, Vector3 position, Vector3 scale, int layer = 0)
@@ -55,7 +54,7 @@ public static class Scenes
     // A pager over a scroll view whose content holds the pages.
     static T Pager<T>(Transform parent) where T : Component
     {
-        var pager = Ui("Pager", parent, 0, 0, Screen.width, Screen.height, typeof(UnityEngine.UI.ScrollRect), typeof(T));
+        var pager = Ui("Pager", parent, 0, 0, Screen.width, Screen.height, typeof(ScrollRect), typeof(T));
         pager.GetComponent<ScrollRect>().content = Ui("Content", pager.transform, 0, 0, Screen.width, Screen.height).GetComponent<RectTransform>();
         return pager.GetComponent<T>();
     }
