@@ -155,7 +155,7 @@ public static class Scenes
 
     static void LevelScene()
     {
-        var camera = Obj("Main Camera", null, typeof(Camera));
+        var camera = Obj("Main Camera", null, typeof(Camera), typeof(CameraFollow));
         camera.tag = "MainCamera";
         Box("Ground", null, new Vector3(0, -4.5f, 0), new Vector3(2, 1, 10)).AddComponent<GroundLaunchInput>();
         Box("WallLeft", null, new Vector3(-3.3125f, 0, 0), new Vector3(1, 100000, 10), 10);

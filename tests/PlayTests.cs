@@ -156,14 +156,29 @@ public class PlayTests : GameTest
         Assert.Equal(((int)(highest * 10)).ToString(), TextOf("Score"));
     }
 
+    [Fact] // Camera: CameraFollow
+    public void TheCameraRisesWithTheBouncingPlayerOnlyAndAFallBelowItEndsTheRun()
+    {
+        StartRun();
+        Run("up 800 768");
+        float highest = 0;
+        for (int i = 0; i < 600 && !Log().Contains("player death"); i++) {
+            Run("wait 0.02");
+            highest = Mathf.Max(highest, Player.transform.position.y);
+            Assert.Equal(new Vector3(0, highest, 0).ToString(), Camera.main.transform.position.ToString());
+        }
+        Run("wait 0.02");
+        Assert.True(highest > 10);
+        Assert.Contains("GameOverScene", Host.LoadedScenes);
+    }
+
     [Fact] // Job 8: Items
     public void PowerupsFillTheSliderAndTheFifthStartsFlying()
     {
         StartRun();
-        Run("up 800 768");
-        Camera.main.transform.position = new Vector3(0, 20, 0);
-        Run("wait 0.3");
-        Assert.Contains(Named("Powerup(Clone)"), p => p.transform.position.y > 5);
+        Find("SectionLoader").SetActive(false);
+        Body.velocity = new Vector3(0, 30, 0);
+        WaitUntil(() => Named("Powerup(Clone)").Any(p => p.transform.position.y > 5));
         Collect(1);
         Assert.Equal(1, Find("JumpingSlider").GetComponent<Slider>().value);
         Assert.Contains("TutorialPowerupScene", Host.LoadedScenes);
@@ -190,6 +205,7 @@ public class PlayTests : GameTest
     public void FlightRisesForSevenSecondsTowardTheTouchThenJumpsAgain()
     {
         StartRun();
+        Find("SectionLoader").SetActive(false); // no enemy ends this flight early
         Run("up 800 768", "wait 1");
         Collect(5);
         Assert.True(Playing("Wing_Left", "Fly"));
@@ -199,9 +215,7 @@ public class PlayTests : GameTest
         Run("down 1000 960", "move 1000 960");
         Assert.Equal(10, Body.velocity.y);
         Assert.True(Body.velocity.x > 0);
-        Run("wait 1");
-        Camera.main.transform.position = new Vector3(0, Player.transform.position.y, 0);
-        Run("wait 0.3");
+        Run("wait 1.3");
         Assert.NotEmpty(Named("Coin(Clone)"));
         Run("up 1000 960", "wait 5.8");
         Assert.False(Player.GetComponent<FlightMode>().enabled);

@@ -254,6 +254,7 @@ namespace UnityEngine
             Update("Update");
             RunInvokes();
             RunRoutines(false);
+            Update("LateUpdate");
             Host.GuiLabels.Clear();
             Update("OnGUI");
             RunRoutines(true);
