@@ -1,5 +1,6 @@
 // The example host: starts the game on IntroScene and runs the frame loop on commands typed one a line
-// (down/move/up X Y, wait S, click OBJECT METHOD, type OBJECT TEXT, drag OBJECT DX, show, quit).
+// (down/move/up X Y, wait S, click OBJECT METHOD, type OBJECT TEXT, slide OBJECT VALUE, drag OBJECT DX,
+// show, quit).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -51,6 +52,11 @@ public static class Commands
             case "type":
                 GameObject field = Find(words[1]);
                 if (field != null) { field.GetComponent<InputField>().text = string.Join(" ", words.Skip(2)); }
+                break;
+            case "slide":
+                GameObject slider = Find(words[1]);
+                if (slider != null) { slider.GetComponent<Slider>().value = Number(words[2]); }
+                Host.Frame(FrameTime);
                 break;
             case "drag": Drag(words[1], Number(words[2])); break;
             case "show": Show(); break;

@@ -108,8 +108,7 @@ public class MenuTests : GameTest
         OpenMenu();
         Run("click MainButtons OnClickSettings");
         Assert.Equal(1f, SliderOf("SoundSlider").normalizedValue);
-        SliderOf("SoundSlider").normalizedValue = 0.4f;
-        SliderOf("MusicSlider").normalizedValue = 0.3f;
+        Run("slide SoundSlider 0.4", "slide MusicSlider 0.3");
         Assert.Equal(0.4f, Info.soundVolume, 3);
         Assert.Equal(0.4f, SoundKit.instance.soundEffectVolume, 3);
         Assert.Equal(0.3f, Info.musicVolume, 3);
