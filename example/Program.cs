@@ -1,4 +1,5 @@
-// The example host: starts the game on IntroScene and runs the frame loop on commands typed one a line
+// The example host: starts the game on IntroScene, on the data folder given as its optional first
+// argument (one device), and runs the frame loop on commands typed one a line
 // (down/move/up X Y, wait S, click OBJECT METHOD, type OBJECT TEXT, slide OBJECT VALUE, drag OBJECT DX,
 // show, quit).
 using System;
@@ -103,6 +104,7 @@ public static class Commands
 
     public static void Main(string[] args)
     {
+        if (args.Length > 0) { Host.SetPersistentDataPath(args[0]); }
         Start();
         string line;
         while ((line = Console.ReadLine()) != null) {

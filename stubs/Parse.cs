@@ -1,7 +1,11 @@
-// Stands in for the Parse SDK and its cloud server: the client calls the game makes, answered from rows kept in memory.
+// Stands in for the Parse SDK and its cloud server: the client calls the game makes, answered from the
+// server's rows and users, kept in one file that every start on this machine shares. The signed-in user
+// is kept on the device (the data folder), as the SDK keeps it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
 
 namespace Parse;
@@ -11,28 +15,75 @@ public class ParseException : Exception
     public ParseException(string message) : base(message) { }
 }
 
-// Not Parse's API: the host's switch for tests.
+// Not Parse's API: the server's file, and the host's switches for tests.
 public static class ParseServer
 {
     public static bool Reachable = true;
+    public static string DataFile = Path.Combine(AppContext.BaseDirectory, "ParseServer.json");
     internal static List<ParseObject> rows = new List<ParseObject>();
     internal static Dictionary<string, string> users = new Dictionary<string, string>();
 
+    class Stored
+    {
+        public List<StoredRow> Rows { get; set; }
+        public Dictionary<string, string> Users { get; set; }
+    }
+
+    class StoredRow
+    {
+        public string ClassName { get; set; }
+        public string ObjectId { get; set; }
+        public Dictionary<string, JsonElement> Data { get; set; }
+    }
+
     public static void Clear()
     {
-        rows.Clear();
-        users.Clear();
+        File.Delete(DataFile);
         ParseUser.CurrentUser = null;
     }
 
-    // Every call completes at once; faulted when the server is unreachable or refuses.
+    static object Value(JsonElement e)
+    {
+        switch (e.ValueKind) {
+            case JsonValueKind.String: return e.GetString();
+            case JsonValueKind.Number: return e.TryGetInt64(out long l) ? l : e.GetDouble();
+            case JsonValueKind.True: return true;
+            case JsonValueKind.False: return false;
+            default: return null;
+        }
+    }
+
+    static void Load()
+    {
+        Stored stored = File.Exists(DataFile) ? JsonSerializer.Deserialize<Stored>(File.ReadAllText(DataFile)) : new Stored();
+        rows = (stored.Rows ?? new List<StoredRow>()).Select(r => new ParseObject(r.ClassName) {
+            objectId = r.ObjectId,
+            data = r.Data.ToDictionary(d => d.Key, d => Value(d.Value)),
+        }).ToList();
+        users = stored.Users ?? new Dictionary<string, string>();
+    }
+
+    static void Save()
+    {
+        var rowsToStore = rows.Select(r => new StoredRow {
+            ClassName = r.className,
+            ObjectId = r.objectId,
+            Data = r.data.ToDictionary(d => d.Key, d => JsonSerializer.SerializeToElement(d.Value)),
+        }).ToList();
+        File.WriteAllText(DataFile, JsonSerializer.Serialize(new Stored { Rows = rowsToStore, Users = users }));
+    }
+
+    // Every call completes at once, on the rows in the file; faulted when the server is unreachable or refuses.
     internal static Task<T> Call<T>(Func<T> work)
     {
         if (!Reachable) {
             return Task.FromException<T>(new ParseException("The server cannot be reached"));
         }
         try {
-            return Task.FromResult(work());
+            Load();
+            T result = work();
+            Save();
+            return Task.FromResult(result);
         } catch (Exception e) {
             return Task.FromException<T>(e);
         }
@@ -173,7 +224,14 @@ public class ParseUser : ParseObject
 {
     public string Username { get; set; }
     public string Password { get; set; }
-    public static ParseUser CurrentUser { get; internal set; }
+    static string DeviceFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "ParseCurrentUser"); } }
+
+    public static ParseUser CurrentUser {
+        get { return File.Exists(DeviceFile) ? new ParseUser() { Username = File.ReadAllText(DeviceFile) } : null; }
+        internal set {
+            if (value == null) { File.Delete(DeviceFile); } else { File.WriteAllText(DeviceFile, value.Username); }
+        }
+    }
 
     public ParseUser() : base("_User") { }
 

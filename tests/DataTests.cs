@@ -8,8 +8,6 @@ using Xunit;
 
 public class DataTests : GameTest
 {
-    static void Restart() { Host.Reset(); Commands.Start(); }
-
     [Fact] // Job 20: Saved data
     public void PlayerStagesAndSkinsSurviveARestart()
     {

@@ -13,7 +13,7 @@ using Xunit;
 // commands (touches, waits, button presses).
 public abstract class GameTest : IDisposable
 {
-    readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"))).FullName;
     readonly StringWriter log = new StringWriter();
     readonly TextWriter console = Console.Out;
 
@@ -21,7 +21,8 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(log);
         Host.Reset();
-        Host.SetPersistentDataPath(dataPath);
+        Host.SetPersistentDataPath(Path.Combine(root, "device"));
+        ParseServer.DataFile = Path.Combine(root, "server.json");
         ParseServer.Clear();
         ParseServer.Reachable = true;
         StandInStore.Pays = false;
@@ -32,8 +33,11 @@ public abstract class GameTest : IDisposable
     {
         Host.Reset();
         Console.SetOut(console);
-        if (Directory.Exists(dataPath)) { Directory.Delete(dataPath, true); }
+        Directory.Delete(root, true);
     }
+
+    // Starts the game again on the same device and server.
+    protected static void Restart() { Host.Reset(); Commands.Start(); }
 
     protected static void Run(params string[] commands) { foreach (var c in commands) { Commands.Run(c); } }
 

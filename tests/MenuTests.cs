@@ -62,6 +62,22 @@ public class MenuTests : GameTest
         Assert.True(Loaded("LevelScene"));
     }
 
+    [Fact] // Job 13: the server's rows and the device's signed-in user outlive a restart
+    public void ASavedRowIsListedAfterARestart()
+    {
+        Info.playerName = "Ann";
+        ParseService.SignUp();
+        Stages.All()[0].TopScore = 300;
+        Run("wait 0.1", "quit");
+        Restart();
+        Stages.All()[0].TopScore = 400;
+        OpenMenu();
+        Run("click MainButtons OnClickLeaderboard", "wait 0.1");
+        Assert.Equal(new[] { "Ann" }, Rows(i => i.textName));
+        Assert.Equal(new[] { "400" }, Rows(i => i.textScore));
+        Assert.Equal("RANK 1", Texts("Rank")[0]);
+    }
+
     [Fact] // Job 13: a page fetches its scores once; a failed fetch hides the loading mark
     public void ScoresAreFetchedOnceAndAFailureHidesLoading()
     {
@@ -120,6 +136,19 @@ public class MenuTests : GameTest
         Run("click MainButtons OnClickSettings");
         Assert.Equal(0.4f, SliderOf("SoundSlider").normalizedValue, 3);
         Assert.Equal(0.3f, SliderOf("MusicSlider").normalizedValue, 3);
+    }
+
+    [Fact] // Job 14: the volumes are kept on the device and applied at the next start
+    public void KeptVolumesApplyAfterARestart()
+    {
+        OpenMenu();
+        Run("click MainButtons OnClickSettings", "slide SoundSlider 0.4", "slide MusicSlider 0.2", "quit");
+        Restart();
+        OpenMenu();
+        Assert.Contains("[sound] backgroundMusic (volume 0.2, looped)", Log());
+        Assert.Equal(0.4f, SoundKit.instance.soundEffectVolume, 3);
+        Run("click MainButtons OnClickSettings");
+        Assert.Equal(0.2f, SliderOf("MusicSlider").normalizedValue, 3);
     }
 
     [Fact] // Job 15: Account

@@ -73,7 +73,6 @@ namespace UnityEngine
             Engine.loaded.Add(Engine.activeScene = new Engine.SceneData { name = "" });
             Engine.routines.Clear(); Engine.invokes.Clear(); Engine.pendingDestroys.Clear(); Engine.nextFrame.Clear();
             Engine.assets.Clear(); Engine.sceneBuilders.Clear(); Engine.resources.Clear();
-            PlayerPrefs.values.Clear();
             Physics.Reset();
             Input.touches = new Touch[0];
             Time.time = 0;

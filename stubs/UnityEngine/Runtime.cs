@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's runtime services: Time, Screen, Input and Touch, Camera, Debug,
-// Application, PlayerPrefs (in memory), JsonUtility, SystemInfo, GUI, and the assets (Resources, TextAsset,
-// Sprite, AudioClip, AudioSource, Animator, ParticleSystem, Renderer). Resources reads the game's
-// Resources folder beside the build, after the assets the host registered; an AudioSource that plays
-// prints a line naming its clip, standing in for the speaker.
+// Application, PlayerPrefs (in a file in the data folder), JsonUtility, SystemInfo, GUI, and the assets
+// (Resources, TextAsset, Sprite, AudioClip, AudioSource, Animator, ParticleSystem, Renderer). Resources
+// reads the game's Resources folder beside the build, after the assets the host registered; an
+// AudioSource that plays prints a line naming its clip, standing in for the speaker.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,19 +80,34 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
+        // Made once for a data folder and kept in it: one data folder is one device.
         public static string deviceUniqueIdentifier {
             get {
-                byte[] hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
-                return Convert.ToHexString(hash).ToLowerInvariant();
+                string path = Path.Combine(Application.persistentDataPath, "DeviceId");
+                if (!File.Exists(path)) { File.WriteAllText(path, Guid.NewGuid().ToString("N")); }
+                return File.ReadAllText(path);
             }
         }
     }
 
+    // Kept in a file in the data folder, as Unity keeps them on the device across starts.
     public static class PlayerPrefs
     {
-        internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public static float GetFloat(string key, float defaultValue) { return values.TryGetValue(key, out object v) ? (float)v : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+        static Dictionary<string, float> Read()
+        {
+            return File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, float>>(File.ReadAllText(FilePath)) : new Dictionary<string, float>();
+        }
+
+        public static float GetFloat(string key, float defaultValue) { return Read().TryGetValue(key, out float v) ? v : defaultValue; }
+
+        public static void SetFloat(string key, float value)
+        {
+            Dictionary<string, float> values = Read();
+            values[key] = value;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+        }
     }
 
     // Public (or [SerializeField]) fields only, nested serializable classes, arrays and lists, as Unity does.
