@@ -63,7 +63,7 @@ public static class ParseServer
         users = stored.Users ?? new Dictionary<string, string>();
     }
 
-    static void Save()
+    internal static void Save()
     {
         var rowsToStore = rows.Select(r => new StoredRow {
             ClassName = r.className,
@@ -73,7 +73,8 @@ public static class ParseServer
         File.WriteAllText(DataFile, JsonSerializer.Serialize(new Stored { Rows = rowsToStore, Users = users }));
     }
 
-    // Every call completes at once, on the rows in the file; faulted when the server is unreachable or refuses.
+    // Every call completes at once, on the rows read from the file; faulted when the server is unreachable
+    // or refuses. A call that changes the rows writes them back.
     internal static Task<T> Call<T>(Func<T> work)
     {
         if (!Reachable) {
@@ -81,9 +82,7 @@ public static class ParseServer
         }
         try {
             Load();
-            T result = work();
-            Save();
-            return Task.FromResult(result);
+            return Task.FromResult(work());
         } catch (Exception e) {
             return Task.FromException<T>(e);
         }
@@ -144,6 +143,7 @@ public class ParseObject
             objectId = objectId ?? Guid.NewGuid().ToString("N");
             ParseServer.rows.RemoveAll(r => r.objectId == objectId);
             ParseServer.rows.Add(Copy());
+            ParseServer.Save();
             return true;
         });
     }
@@ -243,6 +243,7 @@ public class ParseUser : ParseObject
                 throw new ParseException("Account already exists for this username.");
             }
             ParseServer.users[Username] = Password;
+            ParseServer.Save();
             CurrentUser = this;
             return true;
         });
