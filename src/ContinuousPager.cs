@@ -129,14 +129,14 @@ public class ContinuousPager : MonoBehaviour,
     }
 
     public GameObject GetPage(int index) {
-        if (index < leftPage || index > rightPage) return null;
+        if (index <= leftPage || index >= rightPage) return null;
         return content.transform.GetChild((index - (leftPage + 1))).gameObject;
     }
 
     public void GoToPage(int pageIndex) {
-        if (pageIndex <= PageCount() && pageIndex >= 0) {
+        if (pageIndex < PageCount() && pageIndex >= 0) {
             if (currentPage != pageIndex) {
-                LeanTween.scale(content.GetChild(currentPage).gameObject, new Vector3(1.0f, 1.0f, 1f), 0.2f);
+                LeanTween.scale(content.GetChild(GetCurrentChildPage()).gameObject, new Vector3(1.0f, 1.0f, 1f), 0.2f);
                 currentPage = pageIndex;
             }
             scrollRect.StopMovement();

@@ -110,7 +110,7 @@ IEventSystemHandler, IDragHandler, IBeginDragHandler, IEndDragHandler {
     }
 
     public void GoToPage(int pageIndex, bool animated) {
-        if (pageIndex > pageCount || pageIndex < 0) {
+        if (pageIndex >= pageCount || pageIndex < 0) {
             return;
         }
 

@@ -37,7 +37,7 @@ public class PlatformCreator : MonoBehaviour {
                 Vector3 pos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
                 CreatePlatform(pos.WithZ(0));
             }
-            else if (phase == TouchPhase.Ended)
+            else if (phase == TouchPhase.Ended || phase == TouchPhase.Canceled)
             {
                 EndCreatePlatform();
             }

@@ -83,10 +83,10 @@ public class PlayerSession : Singleton<PlayerSession> {
 			// The binder accepts only PlayerInfo and DateTime. A save containing any other type
 			// throws SerializationException.
 			formatter.Binder = new PlayerInfoBinder();
-			FileStream file = File.Open(PlayerInfo.FilePath(), FileMode.Open);
-			// If deserialization throws, Info keeps its previous value.
-			Info = (PlayerInfo) formatter.Deserialize(file);
-			file.Close();
+			using (FileStream file = File.Open(PlayerInfo.FilePath(), FileMode.Open)) {
+				// If deserialization throws, Info keeps its previous value.
+				Info = (PlayerInfo) formatter.Deserialize(file);
+			}
 		} else {
 			Info = new PlayerInfo();
 		}

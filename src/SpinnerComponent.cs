@@ -50,7 +50,7 @@ public class SpinnerComponent : MonoBehaviour
 			} else {
 				transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, targetAngle), Time.deltaTime * 1.5f);
 
-				if (transform.rotation.eulerAngles.z - targetAngle < 1f) {
+				if (Mathf.Abs(transform.rotation.eulerAngles.z - targetAngle) < 1f) {
 					SpinComplete();
 				}
 			}

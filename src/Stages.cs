@@ -33,10 +33,10 @@ public class Stages
         if (System.IO.File.Exists(Stage.FilePath())) {
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = 
                 new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            System.IO.FileStream file = System.IO.File.Open(Stage.FilePath(), System.IO.FileMode.Open);
-            Stage[] stages = (Stage[])bf.Deserialize(file);
-            file.Close();
-            return stages;
+            using (System.IO.FileStream file = System.IO.File.Open(Stage.FilePath(), System.IO.FileMode.Open)) {
+                Stage[] stages = (Stage[])bf.Deserialize(file);
+                return stages;
+            }
         }
 
         TextAsset textAsset = Resources.Load<TextAsset>("Stages");        

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class TmxEnemy 
 {
@@ -85,19 +86,19 @@ public class TmxEnemy
 
         skinType = (TmxSkinType)int.Parse(dict["SkinType"]);
 
-        speed = float.Parse(dict["Speed"]);
+        speed = float.Parse(dict["Speed"], CultureInfo.InvariantCulture);
 
         // Load position
 
-        float xPos = float.Parse(nodeData.Attributes["x"].InnerText);
+        float xPos = float.Parse(nodeData.Attributes["x"].InnerText, CultureInfo.InvariantCulture);
 
-        float yPos = float.Parse(nodeData.Attributes["y"].InnerText);
+        float yPos = float.Parse(nodeData.Attributes["y"].InnerText, CultureInfo.InvariantCulture);
 
         // Load size
 
-        float width = float.Parse(nodeData.Attributes["width"].InnerText);
+        float width = float.Parse(nodeData.Attributes["width"].InnerText, CultureInfo.InvariantCulture);
 
-        float height = float.Parse(nodeData.Attributes["height"].InnerText);
+        float height = float.Parse(nodeData.Attributes["height"].InnerText, CultureInfo.InvariantCulture);
 
         // Translate position so it is centered based on position + width or height
 

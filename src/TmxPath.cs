@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class TmxPath {
 
@@ -21,9 +22,9 @@ public class TmxPath {
 
     public void Parse(XmlNode nodeData)
     {
-        float xPos = float.Parse(nodeData.Attributes["x"].InnerText);
+        float xPos = float.Parse(nodeData.Attributes["x"].InnerText, CultureInfo.InvariantCulture);
 
-        float yPos = float.Parse(nodeData.Attributes["y"].InnerText);
+        float yPos = float.Parse(nodeData.Attributes["y"].InnerText, CultureInfo.InvariantCulture);
         
         // Set up points
 
@@ -41,7 +42,7 @@ public class TmxPath {
         for (int i = 0, n = points.Length; i < n; i += 2)
         {
 			// Points are offsets from the path object's position.
-			Vector2 pos = new Vector2(float.Parse(points[i]) + xPos, float.Parse(points[i + 1]) + yPos);
+			Vector2 pos = new Vector2(float.Parse(points[i], CultureInfo.InvariantCulture) + xPos, float.Parse(points[i + 1], CultureInfo.InvariantCulture) + yPos);
 
             this.Points.Add(TiledUtils.WorldScale(pos));
         }

@@ -27,7 +27,8 @@ public class TmxSection{
     /// </summary>
     public void Parse(XmlNode nodeData)
     {
-        Enemies = new List<TmxEnemy>();
+        Enemies = Enemies ?? new List<TmxEnemy>();
+        int first = Enemies.Count;
 
         // Parse all <object> nodes from the file
 
@@ -35,14 +36,14 @@ public class TmxSection{
 
         foreach (XmlNode node in nodeData.ChildNodes)
         {
-            // A Path node attaches to the enemy just before it; a Path that comes first ends
-            // parsing, and the remaining nodes are skipped.
+            // A Path node attaches to the enemy just before it in this group; a Path that comes
+            // first is skipped.
             if (node.Attributes["name"].InnerText.Equals("Path"))
             {
                 // Set path for last enemy
-                if (Enemies.Count == 0)
+                if (Enemies.Count == first)
                 {
-                    return;
+                    continue;
                 }
 
                 Enemies[Enemies.Count - 1].path = new TmxPath(node);
@@ -59,7 +60,7 @@ public class TmxSection{
 
         // Correct the flipped y since Tiled y 0 is at the top
 
-        foreach (TmxEnemy enemy in Enemies)
+        foreach (TmxEnemy enemy in Enemies.GetRange(first, Enemies.Count - first))
         { 
 			// Tiled's y axis points down, so y becomes Height − y; positions are already
 			// world-scaled at this point.

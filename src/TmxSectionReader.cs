@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class TmxSectionReader {
 	public TmxSectionReader() {
@@ -12,7 +13,7 @@ public class TmxSectionReader {
 		XmlNode rootNode = doc.DocumentElement;
 		TmxSection section = new TmxSection();
 		// Height is scaled by screen width, the same way as object positions.
-		section.Height = TiledUtils.WorldScale(float.Parse(rootNode.Attributes["height"].InnerText));
+		section.Height = TiledUtils.WorldScale(float.Parse(rootNode.Attributes["height"].InnerText, CultureInfo.InvariantCulture));
 
 		foreach (XmlNode node in objectGroupNodes)
 		{

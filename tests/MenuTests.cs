@@ -246,6 +246,8 @@ public class MenuTests : GameTest
         Assert.Equal("21000", TextOf("Currency"));
     }
 
+    static readonly string[] Prizes = { "", "25 JRUMPLES", "-", "150 JRUMPLES", "FREE SPIN", "500 JRUMPLES" };
+
     [Fact] // Job 18: Prize wheel
     public void WheelCreditsThePrizeItShows()
     {
@@ -256,7 +258,7 @@ public class MenuTests : GameTest
         Log();
         Run("wait 20");
         string prize = TextOf("Prize");
-        int index = Array.IndexOf(new[] { "", "25 JRUMPLES", "-", "150 JRUMPLES", "FREE SPIN", "500 JRUMPLES" }, prize);
+        int index = Array.IndexOf(Prizes, prize);
         Assert.Equal(new[] { 0, 25, 0, 150, 0, 500 }[index], Info.CurrencyTotal);
         Assert.Equal(index == 0 ? "YOU LOSE" : "YOU WON", TextOf("WonTitle"));
         Assert.Equal(index == 4, Info.canSpin);
@@ -269,6 +271,21 @@ public class MenuTests : GameTest
         if (index != 4) { Assert.Equal(last, Info.lastSpinTime); }
         Run("click SpinnerCanvas OnClickBack");
         Assert.True(Loaded("LevelScene"));
+    }
+
+    [Fact] // Job 18: a slow frame early in the spin still leaves the wheel on the prize it credits
+    public void WheelStopsOnItsPrizeAfterASlowFrame()
+    {
+        for (int spin = 0; spin < 10; spin++) {
+            OpenMenu();
+            Run("click SpinnerButton OnClickSpinner", "click SpinnerCanvas OnClickSpin");
+            Host.Frame(0.15f);
+            Run("wait 20");
+            int index = Array.IndexOf(Prizes, TextOf("Prize"));
+            Assert.InRange(Mathf.DeltaAngle(Find("Wheel").transform.eulerAngles.z, (index + 3) % 6 * 60), -1.5f, 1.5f);
+            Restart();
+            Info.canSpin = true;
+        }
     }
 
     [Fact] // Job 18: a spin that is not due is refused

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using BRIREVAN.Events;
@@ -252,8 +253,27 @@ public class PlayTests : GameTest
         Assert.Null(section.Enemies[1].path);
     }
 
+    [Fact] // Job 10: a map's object groups all count, and its decimals are dots whatever the device's locale
+    public void EveryObjectGroupIsReadAndDecimalsAreDotsOnACommaLocale()
+    {
+        StartRun();
+        CultureInfo locale = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try {
+            TmxSection section = TmxSectionReader.LoadSection(Resources.Load<TextAsset>("Sections/TwoGroups"));
+            float unit = 5.625f / 100;
+            Assert.Equal(2, section.Enemies.Count);
+            Assert.Equal(2.5f, section.Enemies[0].speed);
+            Assert.Equal(new Vector2(15.5f * unit - 2.8125f, (20 - 10) * unit).ToString(), section.Enemies[0].position.ToString());
+            Assert.Equal(new Vector2(85 * unit - 2.8125f, (20 - 10.5f) * unit).ToString(), section.Enemies[0].path.Points[1].ToString());
+            Assert.Equal(new Vector2(65 * unit - 2.8125f, (20 - 17) * unit).ToString(), section.Enemies[1].position.ToString());
+        } finally {
+            CultureInfo.CurrentCulture = locale;
+        }
+    }
+
     [Fact]
-    public void APathBeforeAnyEnemyEndsTheSection()
+    public void APathBeforeAnyEnemyIsSkipped()
     {
         var doc = new XmlDocument();
         doc.LoadXml("<objectgroup><object name='Path' x='0' y='0'><polyline points='0,0'/></object>" +
@@ -262,7 +282,7 @@ public class PlayTests : GameTest
         StartRun();
         var section = new TmxSection { Height = 1 };
         section.Parse(doc.DocumentElement);
-        Assert.Empty(section.Enemies);
+        Assert.Single(section.Enemies);
     }
 
     [Fact]
