@@ -17,7 +17,7 @@ public class ItemGenerator : MonoBehaviour {
 
     private float leftSide;
 
-    private float rightRight;
+    private float rightSide;
 
     private void GenerateItemsIfNeeded()
     {
@@ -42,11 +42,11 @@ public class ItemGenerator : MonoBehaviour {
     private void GenerateItem()
     {
         // Generate Powerup
-        float x = Random.Range(leftSide, rightRight);
+        float x = Random.Range(leftSide, rightSide);
 
         // Generate random powerup
 
-        GameObject item = (GameObject)Instantiate(prefabPowerup, new Vector3(x, yOffset, 0), prefabPowerup.transform.rotation);
+        Instantiate(prefabPowerup, new Vector3(x, yOffset, 0), prefabPowerup.transform.rotation);
 
         // Powerups sit 22.5 to 34.5 units apart (integer 15–23 times 1.5).
         yOffset += Random.Range(15, 24) * 1.5f;
@@ -58,7 +58,7 @@ public class ItemGenerator : MonoBehaviour {
         // coins.
         lastXOffset += Random.Range(-1, 2);
 
-        lastXOffset = Mathf.Clamp(lastXOffset, leftSide, rightRight);
+        lastXOffset = Mathf.Clamp(lastXOffset, leftSide, rightSide);
 
         Instantiate(prefabCoin, new Vector3(lastXOffset, yOffset, 0), prefabCoin.transform.rotation);
 
@@ -73,10 +73,9 @@ public class ItemGenerator : MonoBehaviour {
 
         this.flying = flying;
 
-        // This reads the top edge of the screen, despite the name.
-        float bottomSide = Camera.main.ViewportToWorldPoint(Vector3.one).y;
+        float topSide = Camera.main.ViewportToWorldPoint(Vector3.one).y;
 
-        yOffset = bottomSide + Random.Range(10, 15);
+        yOffset = topSide + Random.Range(10, 15);
 
         GenerateItemsIfNeeded();
 
@@ -97,7 +96,7 @@ public class ItemGenerator : MonoBehaviour {
         // Assumes a camera centred at x = 0; half an item width of margin on each side.
         leftSide = -Camera.main.ViewportToWorldPoint(Vector3.one).x + width / 2;
 
-        rightRight = Camera.main.ViewportToWorldPoint(Vector3.one).x - width / 2;
+        rightSide = Camera.main.ViewportToWorldPoint(Vector3.one).x - width / 2;
 
         CancelInvoke();
 
