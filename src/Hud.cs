@@ -13,7 +13,7 @@ public class Hud : MonoBehaviour
 	void Start()
 	{
 		// Jumping slider counts power-ups up to 5; flying slider is a 7-second countdown.
-		sliderJumping.maxValue = 5;
+		sliderJumping.maxValue = ItemDetector.AMOUNT_TO_POWERUP;
 		sliderFlying.maxValue = 7;
 
 		EventManager.Instance.AddListener<ModeChangeEvent>(OnModeChange);

@@ -175,8 +175,8 @@ public class Platform : MonoBehaviour, PlatformCreator.Listener {
     private void UpdateBricksIfNeeded() {
         // Bricks that fit in the width, capped at MAX_BRICKS; e.g. width 5 with brick width 1.2
         // gives 4.
-        int count = Mathf.Min((int)(width/prefabSize.x), 8);
-        count = Mathf.Clamp(count, 0, 8);
+        int count = Mathf.Min((int)(width/prefabSize.x), MAX_BRICKS);
+        count = Mathf.Clamp(count, 0, MAX_BRICKS);
 
         // Compares against the top row only; the bottom row always holds one fewer.
         if (count == topBricks.Count) { return; }

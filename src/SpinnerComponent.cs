@@ -104,7 +104,7 @@ public class SpinnerComponent : MonoBehaviour
 		stopAtIndex = WeightedIndex();
 		// The target is three sections, half a turn, from the prize index, wrapped into 0 to 5;
 		// e.g. index 4 gives 1.
-		int goBackTo = (stopAtIndex + 3) > 5 ? (stopAtIndex + 3) - 6 : (stopAtIndex + 3);
+		int goBackTo = (stopAtIndex + 3) > 5 ? (stopAtIndex + 3) - NUM_SECTIONS : (stopAtIndex + 3);
 
 		// 60 degrees per section, so index 1 is 60 degrees.
 		targetAngle = goBackTo * (360/NUM_SECTIONS);
