@@ -39,8 +39,6 @@ public class GroundLaunchInput : MonoBehaviour {
             return;
         }
 
-        float angle = Vector3.Angle(player.position, platform.position) + 5;
-
         // Get direction from player to platform
 
         Vector3 direction = platform.position - player.position;

@@ -134,7 +134,6 @@ public class ScoreList : MonoBehaviour
 		// Height covers every child, e.g. 100 rows of 40 units gives 4000.
 		float adjustedHeight = itemHeight * contentView.childCount;
 
-		var tempVector = new Vector2(content.sizeDelta.x, adjustedHeight);
-		content.sizeDelta = tempVector;
+		content.sizeDelta = new Vector2(content.sizeDelta.x, adjustedHeight);
 	}
 }

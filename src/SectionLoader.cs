@@ -154,12 +154,12 @@ public class SectionLoader : MonoBehaviour {
         {
             // Stage index 2 maps the curve onto the range 1..difficulty, so VERY_EASY (0) is never
             // picked there.
-            value = currentCurve.Evaluate(Random.value) * ((float)value - 1) + 1;
+            value = currentCurve.Evaluate(Random.value) * (value - 1) + 1;
         }
         else
         {
             // For example, a curve value of 0.5 with difficulty 3 gives 1.5, which rounds to 2.
-            value = currentCurve.Evaluate(Random.value) * (float)value;
+            value = currentCurve.Evaluate(Random.value) * value;
         }
 
 
@@ -393,11 +393,9 @@ public class SectionLoader : MonoBehaviour {
 
     private void OnDifficultyChange(DifficultyChangeEvent e)
     {
-        int res = Stages.CurrentIndex();
-
         // Increase the difficulty
 
-        difficulty = (Difficulty) Mathf.Min((int)difficulty + 1, res == 0 ? 3 : 4);
+        difficulty = (Difficulty) Mathf.Min((int)difficulty + 1, Stages.CurrentIndex() == 0 ? (int)Difficulty.HARD : (int)Difficulty.VERY_HARD);
     }
 
 

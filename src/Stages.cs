@@ -34,8 +34,7 @@ public class Stages
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = 
                 new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             using (System.IO.FileStream file = System.IO.File.Open(Stage.FilePath(), System.IO.FileMode.Open)) {
-                Stage[] stages = (Stage[])bf.Deserialize(file);
-                return stages;
+                return (Stage[])bf.Deserialize(file);
             }
         }
 
