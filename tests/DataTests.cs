@@ -8,7 +8,7 @@ using Xunit;
 
 public class DataTests : GameTest
 {
-    [Fact] // Job 20: Saved data
+    [Fact]
     public void PlayerStagesAndSkinsSurviveARestart()
     {
         Info.playerName = "Ann";
@@ -29,7 +29,7 @@ public class DataTests : GameTest
         Assert.Equal(7, Info.CurrencyTotal);
     }
 
-    [Fact] // Job 20: a save holding another type is refused
+    [Fact] // a save holding another type is refused
     public void RestoreRefusesASaveOfAnotherType()
     {
         PlayerInfo before = Info;
@@ -38,7 +38,7 @@ public class DataTests : GameTest
         Assert.Same(before, Info);
     }
 
-    [Fact] // Job 21: Sound
+    [Fact]
     public void SoundsPlayAtTheSessionVolumeAndMusicStartsOnce()
     {
         Info.soundVolume = 0.5f;
@@ -55,7 +55,7 @@ public class DataTests : GameTest
         Assert.Contains("Load Sound Error: Audio/GameSoundEffects/NoSuchClip", Log());
     }
 
-    [Fact] // Job 21: a looped sound is shared by objects with its clip and tag, and handed on
+    [Fact] // a looped sound is shared by objects with its clip and tag, and handed on
     public void LoopedSoundIsSharedAndHandedOn()
     {
         GameObject prefab = Resources.Load<GameObject>("Skins/Alien");
@@ -74,7 +74,7 @@ public class DataTests : GameTest
         Assert.NotNull(c.GetComponent<AudioSource>());
     }
 
-    [Fact] // Job 22: FPS overlay
+    [Fact]
     public void FpsOverlayShowsFrameTimeAndRate()
     {
         OpenMenu();
@@ -88,7 +88,7 @@ public class DataTests : GameTest
     void OnPing(Ping e) { pings++; }
     void OnSubPing(SubPing e) { subPings++; }
 
-    [Fact] // Job 23: Events
+    [Fact]
     public void EventsGoOncePerDelegateToTheirExactType()
     {
         EventManager events = EventManager.Instance;
@@ -108,7 +108,7 @@ public class DataTests : GameTest
         Assert.Equal(1, subPings);
     }
 
-    [Fact] // Job 25: Stage enemy sets
+    [Fact]
     public void EachStageHasItsEnemySet()
     {
         StageEnemies[] all = StageEnemies.All();

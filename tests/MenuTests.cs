@@ -35,7 +35,7 @@ public class MenuTests : GameTest
         Stages.Save(stages);
     }
 
-    [Fact] // Job 13: Leaderboard
+    [Fact]
     public void LeaderboardListsTheShownStagesScores()
     {
         SetTopScores(150);
@@ -62,7 +62,7 @@ public class MenuTests : GameTest
         Assert.True(Loaded("LevelScene"));
     }
 
-    [Fact] // Job 13: the server's rows and the device's signed-in user outlive a restart
+    [Fact] // the server's rows and the device's signed-in user outlive a restart
     public void ASavedRowIsListedAfterARestart()
     {
         Info.playerName = "Ann";
@@ -78,7 +78,7 @@ public class MenuTests : GameTest
         Assert.Equal("RANK 1", Texts("Rank")[0]);
     }
 
-    [Fact] // Job 13: a page fetches its scores once; a failed fetch hides the loading mark
+    [Fact] // a page fetches its scores once; a failed fetch hides the loading mark
     public void ScoresAreFetchedOnceAndAFailureHidesLoading()
     {
         SetTopScores(10, 0, 10);
@@ -94,7 +94,7 @@ public class MenuTests : GameTest
         Assert.Equal(new[] { "Ann" }, Rows(i => i.textName));
     }
 
-    [Fact] // Job 13: SaveScore needs a named, signed-in player and updates that player's row
+    [Fact] // SaveScore needs a named, signed-in player and updates that player's row
     public void SaveScoreNeedsANamedSignedInPlayerAndUpdatesItsRow()
     {
         Func<ParseObject[]> rows = () => ParseObject.GetQuery(Stages.All()[0].LeaderBoardName()).FindAsync().Result.ToArray();
@@ -118,7 +118,7 @@ public class MenuTests : GameTest
         Assert.True(Stages.All()[0].savedToCloud);
     }
 
-    [Fact] // Job 14: Settings
+    [Fact]
     public void SettingsKeepAndApplyTheVolumes()
     {
         OpenMenu();
@@ -138,7 +138,7 @@ public class MenuTests : GameTest
         Assert.Equal(0.3f, SliderOf("MusicSlider").normalizedValue, 3);
     }
 
-    [Fact] // Job 14: the volumes are kept on the device and applied at the next start
+    [Fact] // the volumes are kept on the device and applied at the next start
     public void KeptVolumesApplyAfterARestart()
     {
         OpenMenu();
@@ -151,7 +151,7 @@ public class MenuTests : GameTest
         Assert.Equal(0.2f, SliderOf("MusicSlider").normalizedValue, 3);
     }
 
-    [Fact] // Job 15: Account
+    [Fact]
     public void AccountFormSignsUpTheDeviceUser()
     {
         OpenMenu();
@@ -164,7 +164,7 @@ public class MenuTests : GameTest
         Assert.True(Loaded("SettingsScene"));
     }
 
-    [Fact] // Job 15: an empty name is refused; a device that has signed up logs in
+    [Fact] // an empty name is refused; a device that has signed up logs in
     public void AccountRefusesAnEmptyNameAndLogsInAgain()
     {
         OpenMenu();
@@ -182,7 +182,7 @@ public class MenuTests : GameTest
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, ParseUser.CurrentUser.Username);
     }
 
-    [Fact] // Job 16: Wardrobe
+    [Fact]
     public void WardrobeChoosesAndBuysSkins()
     {
         Info.CurrencyTotal = 300;
@@ -203,7 +203,7 @@ public class MenuTests : GameTest
         Assert.True(Loaded("LevelScene"));
     }
 
-    [Fact] // Job 16: a locked skin is not bought without enough currency
+    [Fact] // a locked skin is not bought without enough currency
     public void WardrobeRefusesAPurchaseWithoutEnoughCurrency()
     {
         Info.CurrencyTotal = 99;
@@ -215,7 +215,7 @@ public class MenuTests : GameTest
         Assert.Equal("100", Texts("Cost")[1]);
     }
 
-    [Fact] // Job 17: Exchange
+    [Fact]
     public void ExchangeTiersGoToTheStoreWhichDeclines()
     {
         OpenMenu();
@@ -232,7 +232,7 @@ public class MenuTests : GameTest
         Assert.True(Loaded("WardrobeScene"));
     }
 
-    [Fact] // Job 17: a paying store adds 1000, 5000 and 15000
+    [Fact] // a paying store adds 1000, 5000 and 15000
     public void PaidTiersAddTheirCurrency()
     {
         StandInStore.Pays = true;
@@ -248,7 +248,7 @@ public class MenuTests : GameTest
 
     static readonly string[] Prizes = { "", "25 JRUMPLES", "-", "150 JRUMPLES", "FREE SPIN", "500 JRUMPLES" };
 
-    [Fact] // Job 18: Prize wheel
+    [Fact]
     public void WheelCreditsThePrizeItShows()
     {
         OpenMenu();
@@ -273,7 +273,7 @@ public class MenuTests : GameTest
         Assert.True(Loaded("LevelScene"));
     }
 
-    [Fact] // Job 18: a slow frame early in the spin still leaves the wheel on the prize it credits
+    [Fact] // a slow frame early in the spin still leaves the wheel on the prize it credits
     public void WheelStopsOnItsPrizeAfterASlowFrame()
     {
         for (int spin = 0; spin < 10; spin++) {
@@ -288,7 +288,7 @@ public class MenuTests : GameTest
         }
     }
 
-    [Fact] // Job 18: a spin that is not due is refused
+    [Fact] // a spin that is not due is refused
     public void WheelRefusesASpinThatIsNotDue()
     {
         Info.canSpin = false;
@@ -304,7 +304,7 @@ public class MenuTests : GameTest
         Assert.True(Info.lastSpinTime > last);
     }
 
-    [Fact] // Job 19: Currency display
+    [Fact]
     public void CurrencyShowsTheTotalAndItsUpdates()
     {
         Info.CurrencyTotal = 40;
@@ -316,7 +316,7 @@ public class MenuTests : GameTest
         Assert.Equal("65", TextOf("Currency"));
     }
 
-    [Fact] // Job 24: Main buttons
+    [Fact]
     public void MainButtonsOpenTheirScreens()
     {
         OpenMenu();

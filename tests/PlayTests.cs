@@ -38,7 +38,7 @@ public class PlayTests : GameTest
         return enemy;
     }
 
-    [Fact] // Job 1: Intro
+    [Fact]
     public void IntroPanOpensLevelScene()
     {
         Run("down 540 900", "move 540 1000");
@@ -46,7 +46,7 @@ public class PlayTests : GameTest
         Assert.DoesNotContain("IntroScene", Host.LoadedScenes);
     }
 
-    [Fact] // Job 2: Stage menu
+    [Fact]
     public void StageMenuShowsAPageAStageAndOpensOnTheStoredStage()
     {
         Info.stage = 2;
@@ -64,7 +64,7 @@ public class PlayTests : GameTest
         Assert.Contains("[sound] backgroundMusic", Log());
     }
 
-    [Fact] // Job 3: Start a run
+    [Fact]
     public void PanInTheStartAreaStartsARunOnTheFirstPlatform()
     {
         StartRun();
@@ -88,7 +88,7 @@ public class PlayTests : GameTest
         Assert.Empty(Named("Platform(Clone)"));
     }
 
-    [Fact] // Job 4: Draw platforms
+    [Fact]
     public void AStrokeGrowsAPlatformAlongItAndANewStrokeRemovesAnUnbouncedOne()
     {
         StartRun();
@@ -99,7 +99,7 @@ public class PlayTests : GameTest
         Assert.Equal(294.8f, platform.transform.eulerAngles.z, 1);
     }
 
-    [Fact] // Job 5: Bounce
+    [Fact]
     public void ALandingIsHeldThenThrownAlongTheNormalAndTheNextSectionLoads()
     {
         StartRun();
@@ -132,7 +132,7 @@ public class PlayTests : GameTest
         Assert.DoesNotMatch(@"Great|Amazing|Tremendous", Log());
     }
 
-    [Fact] // Job 6: Ground launch
+    [Fact]
     public void ATouchEndThrowsThePlayerTowardThePlatformOnlyWhenItHasBricks()
     {
         OpenMenu();
@@ -143,7 +143,7 @@ public class PlayTests : GameTest
         Assert.True(ModelIs("Land"));
     }
 
-    [Fact] // Job 7: Score
+    [Fact]
     public void TheScoreIsTenTimesTheHighestHeight()
     {
         StartRun();
@@ -157,7 +157,7 @@ public class PlayTests : GameTest
         Assert.Equal(((int)(highest * 10)).ToString(), TextOf("Score"));
     }
 
-    [Fact] // Camera: CameraFollow
+    [Fact]
     public void TheCameraRisesWithTheBouncingPlayerOnlyAndAFallBelowItEndsTheRun()
     {
         StartRun();
@@ -173,7 +173,7 @@ public class PlayTests : GameTest
         Assert.Contains("GameOverScene", Host.LoadedScenes);
     }
 
-    [Fact] // Job 8: Items
+    [Fact]
     public void PowerupsFillTheSliderAndTheFifthStartsFlying()
     {
         StartRun();
@@ -202,7 +202,7 @@ public class PlayTests : GameTest
         Assert.Empty(Named("Coin(Clone)"));
     }
 
-    [Fact] // Job 9: Flight mode
+    [Fact]
     public void FlightRisesForSevenSecondsTowardTheTouchThenJumpsAgain()
     {
         StartRun();
@@ -237,7 +237,7 @@ public class PlayTests : GameTest
         Assert.True(ModelIs("Hit"));
     }
 
-    [Fact] // Job 10: Enemy sections
+    [Fact]
     public void ATiledSectionIsReadCentredFlippedAndScaledToTheCameraWidth()
     {
         StartRun();
@@ -253,7 +253,7 @@ public class PlayTests : GameTest
         Assert.Null(section.Enemies[1].path);
     }
 
-    [Fact] // Job 10: a map's object groups all count, and its decimals are dots whatever the device's locale
+    [Fact] // a map's object groups all count, and its decimals are dots whatever the device's locale
     public void EveryObjectGroupIsReadAndDecimalsAreDotsOnACommaLocale()
     {
         StartRun();
@@ -322,7 +322,7 @@ public class PlayTests : GameTest
         Assert.True(Host.Objects.Count(g => g.CompareTag("Enemy")) >= 20);
     }
 
-    [Fact] // Job 11: Enemy contact
+    [Fact]
     public void EnemyContactHitsBouncesKillsOrAbducts()
     {
         StartRun();
@@ -360,7 +360,7 @@ public class PlayTests : GameTest
         Assert.True(Player.transform.position.y < -5);
     }
 
-    [Fact] // Job 12: Death and run end
+    [Fact]
     public void FallingOutEndsTheRunKeepsTheTopScoreAndUnlocksTheNextStage()
     {
         Info.playerName = "Ann";
